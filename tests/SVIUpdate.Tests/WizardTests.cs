@@ -98,49 +98,52 @@ namespace SVIUpdate.Tests
 		}
 
 		/// <summary>
-		/// A mode page activated with the given board, returned once its first tick has set every
-		/// panel's IsEnabled.
+		/// A scenario of a first page, page 5 and page 6 moved onto page 5 with the given board,
+		/// returned once the mode page's first tick has set every panel's IsEnabled.
 		/// </summary>
-		static ModeSelectionPage ActiveModePage(string board)
+		static Scenario AtModePage(string board)
 		{
 			Environment.SetEnvironmentVariable("SVIUSB20_BOARD", board);
-			var page = new ModeSelectionPage();
-			page.Load(Page("ModeSelectionPage", 5, new XElement("ModeSet",
-				new XElement("Set", new XAttribute("BoardName", "SVI-??"), new XAttribute("Mode", "00000")),
-				new XElement("Set", new XAttribute("BoardName", "SVI-03"), new XAttribute("Mode", "11100")),
-				new XElement("Set", new XAttribute("BoardName", "SVI-04"), new XAttribute("Mode", "11000")),
-				new XElement("Set", new XAttribute("BoardName", "SVI-05"), new XAttribute("Mode", "11100")),
-				new XElement("Set", new XAttribute("BoardName", "SVI-06"), new XAttribute("Mode", "11110")),
-				new XElement("Panel", new XAttribute("UpdateTarget", "Firmware"), new XAttribute("Text", "ファームウェア アップデート")),
-				new XElement("Panel", new XAttribute("UpdateTarget", "Fpga"), new XAttribute("Text", "FPGA アップデート")),
-				new XElement("Panel", new XAttribute("UpdateTarget", "Pll"), new XAttribute("Text", "PLL アップデート")),
-				new XElement("Panel", new XAttribute("UpdateTarget", "FX3"), new XAttribute("Text", "FX3 アップデート")),
-				new XElement("Panel", new XAttribute("UpdateTarget", "Relocation"), new XAttribute("Text", "動的再配置 アップデート")))));
+			var scenario = new Scenario(new XElement("Scenario", new XElement("Pages", Page("NavigationPage", 1),
+				Page("ModeSelectionPage", 5, new XElement("ModeSet",
+					new XElement("Set", new XAttribute("BoardName", "SVI-??"), new XAttribute("Mode", "00000")),
+					new XElement("Set", new XAttribute("BoardName", "SVI-03"), new XAttribute("Mode", "11100")),
+					new XElement("Set", new XAttribute("BoardName", "SVI-04"), new XAttribute("Mode", "11000")),
+					new XElement("Set", new XAttribute("BoardName", "SVI-05"), new XAttribute("Mode", "11100")),
+					new XElement("Set", new XAttribute("BoardName", "SVI-06"), new XAttribute("Mode", "11110")),
+					new XElement("Panel", new XAttribute("UpdateTarget", "Firmware"), new XAttribute("Text", "ファームウェア アップデート")),
+					new XElement("Panel", new XAttribute("UpdateTarget", "Fpga"), new XAttribute("Text", "FPGA アップデート")),
+					new XElement("Panel", new XAttribute("UpdateTarget", "Pll"), new XAttribute("Text", "PLL アップデート")),
+					new XElement("Panel", new XAttribute("UpdateTarget", "FX3"), new XAttribute("Text", "FX3 アップデート")),
+					new XElement("Panel", new XAttribute("UpdateTarget", "Relocation"), new XAttribute("Text", "動的再配置 アップデート")))),
+				Page("FileSelectionPage", 6))));
 			var settled = new ManualResetEventSlim();
-			page.ModeSet.Last().PropertyChanged += (sender, e) => { if (e.PropertyName == "IsEnabled") settled.Set(); };
-			page.Activate();
+			((ModeSelectionPage)scenario.Pages[1]).ModeSet.Last().PropertyChanged += (sender, e) => { if (e.PropertyName == "IsEnabled") settled.Set(); };
+			scenario.GoNext();
 			Assert.True(settled.Wait(5000));
-			return page;
+			return scenario;
 		}
 
 		[Fact]
 		public void ModePageOffersTheModesOfTheDetectedBoard()
 		{
-			var page = ActiveModePage("0x05");
+			var scenario = AtModePage("0x05");
+			var page = (ModeSelectionPage)scenario.SelectedItem;
 			Assert.Equal("SVI-05", page.BoardName);
 			Assert.Equal("Firmware,Fpga,Pll", string.Join(",", page.ModeSet.Where(m => m.IsEnabled).Select(m => m.UpdateTarget)));
 			Assert.False(page.CanGoNext);
 			page.ModeSet[1].IsSelected = true;
 			Assert.True(page.CanGoNext);
-			page.Deactivate();
+			scenario.GoNext();
 			Assert.Equal(SVIBoard.UpdateTarget.Fpga, SVIBoard.CurrentUpdateTarget);
 
 			foreach (var board in new[] { null, "7" })
 			{
-				page = ActiveModePage(board);
+				scenario = AtModePage(board);
+				page = (ModeSelectionPage)scenario.SelectedItem;
 				Assert.Equal("SVI-??", page.BoardName);
 				Assert.DoesNotContain(page.ModeSet, m => m.IsEnabled);
-				page.Deactivate();
+				scenario.GoNext();
 				Assert.Equal(SVIBoard.UpdateTarget.Unknown, SVIBoard.CurrentUpdateTarget);
 			}
 		}
