@@ -46,7 +46,7 @@ namespace SVIUpdate.M
 					{
 						// Any failure while opening or reading turns CanGoNext off; UpdateData
 						// receives the whole file only on reaching end of stream.
-						using (var reader = new BinaryReader(new System.IO.FileStream(FileName, System.IO.FileMode.Open)))
+						using (var reader = new BinaryReader(new System.IO.FileStream(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read)))
 						{
 							System.Collections.Generic.IList<byte> result = new System.Collections.Generic.List<byte>();
 							while (true)
@@ -70,8 +70,8 @@ namespace SVIUpdate.M
 		public void SelectFile()
 		{
 			Thread thread = null;
-			// The dialog runs on its own thread; the chosen path is assigned to FileName from that
-			// thread.
+			// The dialog runs on its own single-threaded apartment thread, which ends when the dialog
+			// closes; the chosen path is assigned to FileName from that thread.
 			thread = new Thread(()=> {
 				var dialog = new OpenFileDialog();
 				dialog.CheckFileExists = true;
@@ -80,8 +80,8 @@ namespace SVIUpdate.M
 				dialog.Multiselect = false;
 				if (dialog.ShowDialog() == true)
 					FileName = dialog.FileName;
-				thread.Abort();
 			});
+			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 		}
 	}

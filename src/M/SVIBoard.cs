@@ -32,7 +32,7 @@ namespace SVIUpdate.M
 
 		/// <summary>
 		/// Probes power by opening the board: returns On only when Open reports 1, and only then
-		/// closes and ends the session again.
+		/// closes it; the session is ended on both paths.
 		/// </summary>
 		public static PowerCondition CurrentPowerCondition
 		{
@@ -48,6 +48,7 @@ namespace SVIUpdate.M
 				}
 				else
 				{
+					CAPI.End();
 					return PowerCondition.Off;
 				}
 			}

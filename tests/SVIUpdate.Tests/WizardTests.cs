@@ -95,6 +95,21 @@ namespace SVIUpdate.Tests
 			{
 				page.Deactivate();
 			}
+
+			// A tick slower than 500 ms, here through a slow subscriber, does not overlap the next.
+			var running = 0;
+			var overlapped = false;
+			page.PropertyChanged += (sender, e) => {
+				if (e.PropertyName != "CanGoNext")
+					return;
+				overlapped |= Interlocked.Increment(ref running) > 1;
+				Thread.Sleep(700);
+				Interlocked.Decrement(ref running);
+			};
+			page.Activate();
+			Thread.Sleep(2500);
+			page.Deactivate();
+			Assert.False(overlapped);
 		}
 
 		/// <summary>
@@ -164,6 +179,13 @@ namespace SVIUpdate.Tests
 			page.FileName = Path.Combine(folder, "s12fw3.bin");
 			Assert.True(page.CanGoNext);
 			Assert.Equal(image, SVIBoard.UpdateData);
+			// A file that can only be read, here because another reader holds it, is taken too.
+			using (File.OpenRead(Path.Combine(folder, "s12fw3.bin")))
+			{
+				page.FileName = "";
+				page.FileName = Path.Combine(folder, "s12fw3.bin");
+				Assert.True(page.CanGoNext);
+			}
 			page.FileName = Path.Combine(folder, "s12fpga3.bin");
 			Assert.False(page.CanGoNext);
 			page.FileName = Path.Combine(folder, "s13fw3.bin");
