@@ -40,7 +40,7 @@ namespace SVIUpdate.M
 			{
 				CAPI.Init();
 				var result = CAPI.Open(ApplicationType);
-				if (result == 1u)
+				if (result == CAPI.SVIUSB20_RET_NORMAL)
 				{
 					CAPI.Close(ApplicationType);
 					CAPI.End();
@@ -58,7 +58,7 @@ namespace SVIUpdate.M
 		{
 			get
 			{
-				return 2u;
+				return CAPI.SVIUSB20_APP_WHO_CTL;
 			}
 		}
 
@@ -108,18 +108,18 @@ namespace SVIUpdate.M
 					CAPI.Init();
 					try
 					{
-						if (CAPI.Open(ApplicationType) != 1u)
+						if (CAPI.Open(ApplicationType) != CAPI.SVIUSB20_RET_NORMAL)
 						{
 							return BoardType.Unknown;
 						}
 
-						if (CAPI.I2COneBlockWrite(0x8, 1, 0x80000000, new byte[] { 0x09 }) != 1u)
+						if (CAPI.I2COneBlockWrite(0x8, 1, 0x80000000, new byte[] { 0x09 }) != CAPI.SVIUSB20_RET_NORMAL)
 						{
 							return BoardType.Unknown;
 						}
 
 						var readData = new byte[6];
-						if (CAPI.I2COneBlockRead(0x8, (uint)readData.Length, 0x80000000, readData) != 1u)
+						if (CAPI.I2COneBlockRead(0x8, (uint)readData.Length, 0x80000000, readData) != CAPI.SVIUSB20_RET_NORMAL)
 						{
 							return BoardType.Unknown;
 						}

@@ -94,24 +94,24 @@ namespace SVIUpdate.M
 			{
 				uint result;
 				var opened = false;
-				// Open is retried until it returns 1 or 0xF0000002. 0xF0000001 restarts the
-				// library and retries with no delay or limit, and any other code aborts.
+				// Open is retried until it returns NORMAL or ERROR_MULTIOPEN. ERROR_DEVOPEN restarts
+				// the library and retries with no delay or limit, and any other code aborts.
 				while (!opened)
 				{
 					result = CAPI.Open(SVIBoard.ApplicationType);
 					switch (result)
 					{
-						case 1u:
+						case CAPI.SVIUSB20_RET_NORMAL:
 							opened = true;
 							break;
-						case 0xF0000001u:
+						case CAPI.SVIUSB20_RET_ERROR_DEVOPEN:
 							CAPI.End();
 							CAPI.Init();
 							break;
-						case 0xF0000002u:
+						case CAPI.SVIUSB20_RET_ERROR_MULTIOPEN:
 							opened = true;
 							break;
-						case 0xF0000004u:
+						case CAPI.SVIUSB20_RET_ERROR_PARAMETER:
 							throw new Exception(result.ToString("X8"));
 						default:
 							throw new Exception(result.ToString("X8"));
@@ -128,7 +128,7 @@ namespace SVIUpdate.M
 						result = CAPI.GetStatus(ref s);
 						switch (result)
 						{
-							case 1u:
+							case CAPI.SVIUSB20_RET_NORMAL:
 								break;
 							default:
 								throw new Exception(result.ToString("X8"));
@@ -144,7 +144,7 @@ namespace SVIUpdate.M
 					result = SVIBoard.Update();
 					switch (result)
 					{
-						case 1u:
+						case CAPI.SVIUSB20_RET_NORMAL:
 							break;
 						default:
 							throw new Exception(result.ToString("X8"));
