@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -17,7 +18,7 @@ namespace SVIUpdate.M
 			get { return GetValue(()=> FileName); }
 			set { SetValue(()=> FileName, value); }
 		}
-		public override void Load(System.Xml.Linq.XElement xml)
+		public override void Load(XElement xml)
 		{
 			base.Load(xml);
 			CanGoNext = false;
@@ -39,16 +40,16 @@ namespace SVIUpdate.M
 
 				// The name must contain 's', digits, the target tag, digits and ".bin", e.g.
 				// "s12fw3.bin" for Firmware; Unknown maps to "--error--".
-				CanGoNext = System.IO.File.Exists(FileName) && Regex.IsMatch(FileName, @"s\d+" + pattern + @"\d+\.bin");
+				CanGoNext = File.Exists(FileName) && Regex.IsMatch(FileName, @"s\d+" + pattern + @"\d+\.bin");
 				if (CanGoNext)
 				{
 					try 
 					{
 						// Any failure while opening or reading turns CanGoNext off; UpdateData
 						// receives the whole file only on reaching end of stream.
-						using (var reader = new BinaryReader(new System.IO.FileStream(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read)))
+						using (var reader = new BinaryReader(new FileStream(FileName, FileMode.Open, FileAccess.Read)))
 						{
-							System.Collections.Generic.IList<byte> result = new System.Collections.Generic.List<byte>();
+							IList<byte> result = new List<byte>();
 							while (true)
 							{
 								try { result.Add(reader.ReadByte()); }
@@ -69,10 +70,9 @@ namespace SVIUpdate.M
 		}
 		public void SelectFile()
 		{
-			Thread thread = null;
 			// The dialog runs on its own single-threaded apartment thread, which ends when the dialog
 			// closes; the chosen path is assigned to FileName from that thread.
-			thread = new Thread(()=> {
+			var thread = new Thread(()=> {
 				var dialog = new OpenFileDialog();
 				dialog.CheckFileExists = true;
 				dialog.CheckPathExists = true;

@@ -143,12 +143,12 @@ namespace SVIUpdate.M
 					}
 					finally
 					{
-						SVIUSB.CAPI.Close(ApplicationType);
+						CAPI.Close(ApplicationType);
 					}
 				}
 				finally
 				{
-					SVIUSB.CAPI.End();
+					CAPI.End();
 				}
 			}
 		}

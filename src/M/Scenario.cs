@@ -14,13 +14,13 @@ namespace SVIUpdate.M
 
 		public string ApplicationTitle { get { return this.SoftwareName + " - Version " + this.Version; } }
 
-		public string SoftwareName { get { return ((AssemblyProductAttribute)this.assembly.GetCustomAttributes(true).OfType<AssemblyProductAttribute>().First()).Product; } }
+		public string SoftwareName { get { return this.assembly.GetCustomAttributes(true).OfType<AssemblyProductAttribute>().First().Product; } }
 
-		public string Version { get { return ((AssemblyFileVersionAttribute)this.assembly.GetCustomAttributes(true).OfType<AssemblyFileVersionAttribute>().First()).Version; } }
+		public string Version { get { return this.assembly.GetCustomAttributes(true).OfType<AssemblyFileVersionAttribute>().First().Version; } }
 
-		public string Company { get { return ((AssemblyCompanyAttribute)this.assembly.GetCustomAttributes(true).OfType<AssemblyCompanyAttribute>().First()).Company; } }
+		public string Company { get { return this.assembly.GetCustomAttributes(true).OfType<AssemblyCompanyAttribute>().First().Company; } }
 
-		public string Copyright { get { return ((AssemblyCopyrightAttribute)this.assembly.GetCustomAttributes(true).OfType<AssemblyCopyrightAttribute>().First()).Copyright; } }
+		public string Copyright { get { return this.assembly.GetCustomAttributes(true).OfType<AssemblyCopyrightAttribute>().First().Copyright; } }
 
 		public string OverviewFinishMessage { get { return (string)_Xml.Attribute("OverviewFinishMessage"); } }
 
@@ -53,8 +53,7 @@ namespace SVIUpdate.M
 			Pages = new ObservableCollection<NavigationPage>(xml.Element("Pages").Elements().Select(
 				xxml => {
 					var class_name = xxml.Name.LocalName;
-					var page_assembly = Assembly.GetAssembly(typeof(Scenario));
-					var page = page_assembly.CreateInstance(class_name) as NavigationPage;
+					var page = assembly.CreateInstance(class_name) as NavigationPage;
 					if (page == null)
 						throw new Exception(string.Format("class `{0}` not found.", class_name));
 					page.Load(xxml);
