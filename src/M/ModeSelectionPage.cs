@@ -72,8 +72,8 @@ namespace SVIUpdate.M
 			base.Load(xml);
 			ModeSet = new ObservableCollection<Mode>(
 				Xml.Element("ModeSet").Elements("Panel").Select(
-				xxml => {
-					var mode = new Mode() { UpdateTarget = (SVIBoard.UpdateTarget)System.Enum.Parse(typeof(SVIBoard.UpdateTarget), (string)xxml.Attribute("UpdateTarget")), Text = (string)xxml.Attribute("Text"), IsEnabled = false, IsSelected = false };
+				panelXml => {
+					var mode = new Mode() { UpdateTarget = (SVIBoard.UpdateTarget)System.Enum.Parse(typeof(SVIBoard.UpdateTarget), (string)panelXml.Attribute("UpdateTarget")), Text = (string)panelXml.Attribute("Text"), IsEnabled = false, IsSelected = false };
 					mode.PropertyChanged += (sender, e) => {
 						switch (e.PropertyName)
 						{

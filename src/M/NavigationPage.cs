@@ -129,9 +129,9 @@ namespace SVIUpdate.M
 		public virtual void Load(XElement xml)
 		{
 			this.Xml = xml;
-			this.CanGoHome = (bool)xml.Element("TransitionState").Elements().Where(xxml => xxml.Attribute("Name").Value == "Home").First().Attribute("CanGo");
-			this.CanGoPrev = (bool)xml.Element("TransitionState").Elements().Where(xxml => xxml.Attribute("Name").Value == "Prev").First().Attribute("CanGo");
-			this.CanGoNext = (bool)xml.Element("TransitionState").Elements().Where(xxml => xxml.Attribute("Name").Value == "Next").First().Attribute("CanGo");
+			this.CanGoHome = (bool)xml.Element("TransitionState").Elements().Where(stateXml => stateXml.Attribute("Name").Value == "Home").First().Attribute("CanGo");
+			this.CanGoPrev = (bool)xml.Element("TransitionState").Elements().Where(stateXml => stateXml.Attribute("Name").Value == "Prev").First().Attribute("CanGo");
+			this.CanGoNext = (bool)xml.Element("TransitionState").Elements().Where(stateXml => stateXml.Attribute("Name").Value == "Next").First().Attribute("CanGo");
 		}
 
 		public virtual void Activate()

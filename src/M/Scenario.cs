@@ -9,7 +9,7 @@ namespace SVIUpdate.M
 {
 	public sealed class Scenario : ViewModelBase
 	{
-		XElement _Xml { get; set; }
+		XElement Xml { get; set; }
 		private Assembly assembly { get { return Assembly.GetAssembly(typeof(Scenario)); } }
 
 		public string ApplicationTitle { get { return this.SoftwareName + " - Version " + this.Version; } }
@@ -22,9 +22,9 @@ namespace SVIUpdate.M
 
 		public string Copyright { get { return this.assembly.GetCustomAttributes(true).OfType<AssemblyCopyrightAttribute>().First().Copyright; } }
 
-		public string OverviewFinishMessage { get { return (string)_Xml.Attribute("OverviewFinishMessage"); } }
+		public string OverviewFinishMessage { get { return (string)Xml.Attribute("OverviewFinishMessage"); } }
 
-		public string TaskCompleteMessage { get { return (string)_Xml.Attribute("TaskCompleteMessage"); } }
+		public string TaskCompleteMessage { get { return (string)Xml.Attribute("TaskCompleteMessage"); } }
 
 		public event Action Exit;
 		public ObservableCollection<NavigationPage> Pages { get; private set; }
@@ -47,16 +47,16 @@ namespace SVIUpdate.M
 
 		public Scenario(XElement xml)
 		{
-			_Xml = xml;
+			Xml = xml;
 			// Each child element's local name is the page class passed to CreateInstance; a name
 			// that does not create a NavigationPage in this assembly throws.
 			Pages = new ObservableCollection<NavigationPage>(xml.Element("Pages").Elements().Select(
-				xxml => {
-					var class_name = xxml.Name.LocalName;
+				pageXml => {
+					var class_name = pageXml.Name.LocalName;
 					var page = assembly.CreateInstance(class_name) as NavigationPage;
 					if (page == null)
 						throw new Exception(string.Format("class `{0}` not found.", class_name));
-					page.Load(xxml);
+					page.Load(pageXml);
 					return page;
 				}));
 

@@ -25,7 +25,7 @@ namespace SVIUpdate.V
             // XContainer.Element returns null when no "Scenario" child exists, so renaming that
             // element here without changing this lookup passes null into Scenario. Only this one
             // element is handed over; the enclosing "Settings" wrapper is dropped.
-            scenario = new Scenario(Element.Element("Scenario"));
+            scenario = new Scenario(Settings.Element("Scenario"));
             // Exit is subscribed before the window is shown, so the scenario can close the window
             // itself. Page 9 labels Next as 終了 and is the only place the wizard ends.
             scenario.Exit += () => this.Close();
@@ -69,7 +69,7 @@ namespace SVIUpdate.V
         /// in document order. Keep that order when inserting a page, and renumber the pages after
         /// it.
         /// </summary>
-        private static XElement Element => new XElement("Settings",
+        private static XElement Settings => new XElement("Settings",
                 new XElement("Scenario", new XAttribute("OverviewFinishMessage", "終了"), new XAttribute("TaskCompleteMessage", "完了"),
                     new XElement("Pages", new XElement("SVIUpdate.M.NavigationPage", new XAttribute("No", "1"), new XAttribute("Summary", "ようこそ"), new XAttribute("Hint", ""), new XAttribute("HasTask", "False"),
                             new XElement("TransitionState", 
